@@ -44,17 +44,27 @@ namespace System.Windows.Forms.DataVisualization.Charting {
 		public string Name { get; set; } = "";
 	}
 
-	public class DataPointCollection {
-		internal List<PointF> Points = new List<PointF>();
+	public class DataPoint {
+		public double XValue { get; set; }
+
+		public double[] YValues { get; set; }
+	}
+
+	/// <summary>Points of a series; Changed tells the chart to repaint.</summary>
+	public class DataPointCollection : Collection<DataPoint> {
 		internal event EventHandler Changed;
 
 		public void AddXY(double x, double y) {
-			Points.Add(new PointF((float)x, (float)y));
+			Add(new DataPoint { XValue = x, YValues = new[] { y } });
+		}
+
+		protected override void InsertItem(int index, DataPoint item) {
+			base.InsertItem(index, item);
 			Changed?.Invoke(this, EventArgs.Empty);
 		}
 
-		public void Clear() {
-			Points.Clear();
+		protected override void ClearItems() {
+			base.ClearItems();
 			Changed?.Invoke(this, EventArgs.Empty);
 		}
 	}
@@ -122,11 +132,11 @@ namespace System.Windows.Forms.DataVisualization.Charting {
 				ChartArea area = ChartAreas[a];
 				List<Series> series = Series.Where(s => s.ChartArea == area.Name
 					|| (0 == a && !ChartAreas.Any(other => other.Name == s.ChartArea))).ToList();
-				List<PointF> all = series.SelectMany(s => s.Points.Points).ToList();
-				double minX = Range(area.AxisX.Minimum, all.Select(p => (double)p.X), Enumerable.Min);
-				double maxX = Range(area.AxisX.Maximum, all.Select(p => (double)p.X), Enumerable.Max);
-				double minY = Range(area.AxisY.Minimum, all.Select(p => (double)p.Y), Enumerable.Min);
-				double maxY = Range(area.AxisY.Maximum, all.Select(p => (double)p.Y), Enumerable.Max);
+				List<DataPoint> all = series.SelectMany(s => s.Points).ToList();
+				double minX = Range(area.AxisX.Minimum, all.Select(p => p.XValue), Enumerable.Min);
+				double maxX = Range(area.AxisX.Maximum, all.Select(p => p.XValue), Enumerable.Max);
+				double minY = Range(area.AxisY.Minimum, all.Select(p => p.YValues[0]), Enumerable.Min);
+				double maxY = Range(area.AxisY.Maximum, all.Select(p => p.YValues[0]), Enumerable.Max);
 				if (!(maxX > minX)) {
 					maxX = minX + 1.0;
 				}
@@ -148,10 +158,10 @@ namespace System.Windows.Forms.DataVisualization.Charting {
 					plot.Right - e.Graphics.MeasureString(right, Font).Width, plot.Bottom + 2);
 
 				e.Graphics.SetClip(plot);
-				foreach (Series s in series.Where(s => 1 < s.Points.Points.Count)) {
-					PointF[] line = s.Points.Points.Select(p => new PointF(
-						(float)(plot.Left + (p.X - minX) / (maxX - minX) * plot.Width),
-						(float)(plot.Bottom - (p.Y - minY) / (maxY - minY) * plot.Height))).ToArray();
+				foreach (Series s in series.Where(s => 1 < s.Points.Count)) {
+					PointF[] line = s.Points.Select(p => new PointF(
+						(float)(plot.Left + (p.XValue - minX) / (maxX - minX) * plot.Width),
+						(float)(plot.Bottom - (p.YValues[0] - minY) / (maxY - minY) * plot.Height))).ToArray();
 					e.Graphics.DrawLines(Pens.RoyalBlue, line);
 				}
 				e.Graphics.ResetClip();
