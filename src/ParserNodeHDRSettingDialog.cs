@@ -13,6 +13,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -283,13 +284,13 @@ namespace HighDynamicRange
                     m_connectedImageList[i].Save(newImageFilePath);
 
                     // 露光量情報をCSVで保存
-                    expRatioStringForCSV += $"{newImageFilePath}, {m_connectedExpRatioList[i]}" + Environment.NewLine;
+                    expRatioStringForCSV += $"{newImageFileName}, {m_connectedExpRatioList[i].ToString(CultureInfo.InvariantCulture)}" + Environment.NewLine;
                 }
 
                 string csvFilePath = Path.Combine(saveDirPath, "exp_ratio.csv");
-                // Appends rows after any rows already in exp_ratio.csv in that folder; it does not
-                // overwrite the file.
-                File.AppendAllText(csvFilePath, expRatioStringForCSV);
+                // Replaces any exp_ratio.csv already in that folder, as the images above replace
+                // theirs.
+                File.WriteAllText(csvFilePath, expRatioStringForCSV);
             }
             else if (button.Equals(buttonLoadData)) {
                 // 保存ディレクトリを選択
@@ -317,13 +318,14 @@ namespace HighDynamicRange
                 // CSVを行の順に読み込み、対応する画像を読み込む
                 var skippedFilePath = new List<string>();
                 foreach (var line in File.ReadAllLines(csvFilePath)) {
-                    // Splits on commas. Column 0 is the image path and column 1 is the ratio.
+                    // Splits on commas. Column 0 is the image path, relative to the folder, and
+                    // column 1 is the ratio with a '.' decimal mark in any culture.
                     // Double.TryParse accepts the space left after the comma.
                     string[] ratioData = line.Split(',');
                     string relPath = ratioData[0];
-                    // A row whose ratio does not parse is dropped without being listed in the skip
-                    // message.
-                    if (double.TryParse(ratioData[1], out double expratio)) {
+                    // A row with no ratio, or whose ratio does not parse, is dropped without being
+                    // listed in the skip message.
+                    if (1 < ratioData.Length && double.TryParse(ratioData[1], NumberStyles.Float, CultureInfo.InvariantCulture, out double expratio)) {
                         string path = Path.Combine(loadDirPath, relPath);
                         if (!File.Exists(path)) {
                             skippedFilePath.Add(relPath);
@@ -382,9 +384,11 @@ namespace HighDynamicRange
             // 入力は二枚以上必要
             if (2 > imageList.Count) {
                 MessageBox.Show("入力画像は2枚以上必要です");
+                return;
             }
             if (imageList.Count != expRatioList.Count) {
                 MessageBox.Show("入力画像と露光量比の個数が不一致です");
+                return;
             }
 
             bool calibSuccess = false;
