@@ -340,7 +340,7 @@ namespace HighDynamicRange {
 
 		/// <summary>
 		/// Native calibration handle shared by Execute, getCalibrationData and Dispose. Each
-		/// calibrate call overwrites it.
+		/// calibrate call releases the previous handle and overwrites it.
 		/// </summary>
 		FHANDLE m_hdrObj = FHANDLE.Zero;
 		/// <summary>
@@ -349,6 +349,9 @@ namespace HighDynamicRange {
 		/// </summary>
 		internal void calibrateLinear(f_imgtype imgType, int channelNum) {
 			int err = 0;
+			if (m_hdrObj != null && FHANDLE.Zero != m_hdrObj) {
+				m_hdrObj.Dispose();
+			}
 			this.m_hdrObj = api.fnFIE_hdr_calibrate_linear(imgType, channelNum, ref err);
 			if (0 != err) {
 				throw new FvException(err);
@@ -390,6 +393,9 @@ namespace HighDynamicRange {
 						expRatio[i] = expRatioList.ElementAt(i);
 					}
 
+					if (m_hdrObj != null && FHANDLE.Zero != m_hdrObj) {
+						m_hdrObj.Dispose();
+					}
 					// The resulting handle outlives the temporary stack, which is disposed when
 					// the using block ends.
 					this.m_hdrObj = api.fnFIE_hdr_calibrate_robertson(
