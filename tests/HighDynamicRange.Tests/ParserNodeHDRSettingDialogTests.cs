@@ -20,6 +20,10 @@ namespace HighDynamicRange.Tests {
 			return (T)m_dialog.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_dialog);
 		}
 
+		static IEnumerable<string> Rows(ListView list) {
+			return list.Items.Cast<ListViewItem>().Select(item => item.Text);
+		}
+
 		void Open(int channels, double[] ratios = null) {
 			m_shots = Scene.Shots(channels, ratios);
 			ParserNodeHDR node = new ParserNodeHDR();
@@ -71,7 +75,7 @@ namespace HighDynamicRange.Tests {
 			Open(1);
 			ListView list = Control<ListView>("listViewExpRatios");
 			CFviImageView view = Control<CFviImageView>("cFviImageViewMain");
-			Assert.That(list.Items.Cast<ListViewItem>().Select(item => item.Text), Is.EqualTo(new[] { "0.25", "1", "4" }));
+			Assert.That(Rows(list), Is.EqualTo(new[] { "0.25", "1", "4" }));
 			Assert.That(list.SelectedIndices.Cast<int>(), Is.EqualTo(new[] { 0 }));
 			Assert.That(view.Image, Is.SameAs(m_shots[0]));
 
@@ -102,12 +106,12 @@ namespace HighDynamicRange.Tests {
 
 			ListView list = Control<ListView>("listViewExpRatios");
 			Assert.That(Control<RadioButton>("radioButtonLoadedData").Checked, Is.True);
-			Assert.That(list.Items.Cast<ListViewItem>().Select(item => item.Text), Is.EqualTo(new[] { "0,25", "1", "4" }));
+			Assert.That(Rows(list), Is.EqualTo(new[] { "0,25", "1", "4" }));
 			Assert.That(Control<CFviImageView>("cFviImageViewMain").Image.Pixels.Data, Is.EqualTo(m_shots[0].Pixels.Data));
 
 			File.Delete(Path.Combine(moved, "01.bmp"));
 			Assert.That(Click("buttonLoadData", moved), Is.EqualTo(new[] { "画像ファイルが見つからなかったためスキップしました: " + Environment.NewLine + "01.bmp" }));
-			Assert.That(list.Items.Cast<ListViewItem>().Select(item => item.Text), Is.EqualTo(new[] { "0,25", "4" }));
+			Assert.That(Rows(list), Is.EqualTo(new[] { "0,25", "4" }));
 			Assert.That(Click("buttonLoadData", m_folder), Is.EqualTo(new[] { "露光量比の保存されたcsvファイルがありません" }));
 		}
 
