@@ -1,13 +1,11 @@
 namespace HighDynamicRange {
     partial class ParserNodeHDRSettingDialog {
         /**
-         ** @lvl2
          ** @brief   Required designer variable.
          **/
         private System.ComponentModel.IContainer components = null;
 
         /**
-         ** @lvl2
          ** @brief   Clean up any resources being used.
          ** @param   disposing  true if managed resources should be disposed; otherwise, false.
          **/
@@ -21,7 +19,6 @@ namespace HighDynamicRange {
         #region Windows フォーム デザイナーで生成されたコード
 
         /**
-         ** @lvl2
          ** @brief   Required method for Designer support - do not modify
          **          the contents of this method with the code editor.
          **/
@@ -51,7 +48,7 @@ namespace HighDynamicRange {
             this.radioButtonConnectedData = new System.Windows.Forms.RadioButton();
             this.listViewExpRatios = new System.Windows.Forms.ListView();
             this.columnHeaderExpRatio = new System.Windows.Forms.ColumnHeader();
-            this.splitContainerCalibDateDetail = new System.Windows.Forms.SplitContainer();
+            this.splitContainerCalibDataDetail = new System.Windows.Forms.SplitContainer();
             this.chartICRF = new System.Windows.Forms.DataVisualization.Charting.Chart();
             this.labelICRFCh = new System.Windows.Forms.Label();
             this.comboBoxICRFCh = new System.Windows.Forms.ComboBox();
@@ -70,10 +67,10 @@ namespace HighDynamicRange {
             ((System.ComponentModel.ISupportInitialize)(this.numericUpDownIterLimit)).BeginInit();
             this.groupBoxCalibLinear.SuspendLayout();
             this.groupBoxImages.SuspendLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.splitContainerCalibDateDetail)).BeginInit();
-            this.splitContainerCalibDateDetail.Panel1.SuspendLayout();
-            this.splitContainerCalibDateDetail.Panel2.SuspendLayout();
-            this.splitContainerCalibDateDetail.SuspendLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.splitContainerCalibDataDetail)).BeginInit();
+            this.splitContainerCalibDataDetail.Panel1.SuspendLayout();
+            this.splitContainerCalibDataDetail.Panel2.SuspendLayout();
+            this.splitContainerCalibDataDetail.SuspendLayout();
             ((System.ComponentModel.ISupportInitialize)(this.chartICRF)).BeginInit();
             this.SuspendLayout();
             // 
@@ -118,7 +115,7 @@ namespace HighDynamicRange {
             // 
             // splitContainerMainOrCalibData.Panel2
             // 
-            this.splitContainerMainOrCalibData.Panel2.Controls.Add(this.splitContainerCalibDateDetail);
+            this.splitContainerMainOrCalibData.Panel2.Controls.Add(this.splitContainerCalibDataDetail);
             this.splitContainerMainOrCalibData.Size = new System.Drawing.Size(1008, 714);
             this.splitContainerMainOrCalibData.SplitterDistance = 561;
             this.splitContainerMainOrCalibData.TabIndex = 1;
@@ -338,24 +335,24 @@ namespace HighDynamicRange {
             this.columnHeaderExpRatio.Text = "露光量の比";
             this.columnHeaderExpRatio.Width = 280;
             // 
-            // splitContainerCalibDateDetail
+            // splitContainerCalibDataDetail
             // 
-            this.splitContainerCalibDateDetail.Dock = System.Windows.Forms.DockStyle.Fill;
-            this.splitContainerCalibDateDetail.Location = new System.Drawing.Point(0, 0);
-            this.splitContainerCalibDateDetail.Name = "splitContainerCalibDateDetail";
+            this.splitContainerCalibDataDetail.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.splitContainerCalibDataDetail.Location = new System.Drawing.Point(0, 0);
+            this.splitContainerCalibDataDetail.Name = "splitContainerCalibDataDetail";
             // 
-            // splitContainerCalibDateDetail.Panel1
+            // splitContainerCalibDataDetail.Panel1
             // 
-            this.splitContainerCalibDateDetail.Panel1.Controls.Add(this.chartICRF);
+            this.splitContainerCalibDataDetail.Panel1.Controls.Add(this.chartICRF);
             // 
-            // splitContainerCalibDateDetail.Panel2
+            // splitContainerCalibDataDetail.Panel2
             // 
-            this.splitContainerCalibDateDetail.Panel2.Controls.Add(this.textBoxCalibDetail);
-            this.splitContainerCalibDateDetail.Panel2.Controls.Add(this.comboBoxICRFCh);
-            this.splitContainerCalibDateDetail.Panel2.Controls.Add(this.labelICRFCh);
-            this.splitContainerCalibDateDetail.Size = new System.Drawing.Size(1008, 149);
-            this.splitContainerCalibDateDetail.SplitterDistance = 700;
-            this.splitContainerCalibDateDetail.TabIndex = 0;
+            this.splitContainerCalibDataDetail.Panel2.Controls.Add(this.textBoxCalibDetail);
+            this.splitContainerCalibDataDetail.Panel2.Controls.Add(this.comboBoxICRFCh);
+            this.splitContainerCalibDataDetail.Panel2.Controls.Add(this.labelICRFCh);
+            this.splitContainerCalibDataDetail.Size = new System.Drawing.Size(1008, 149);
+            this.splitContainerCalibDataDetail.SplitterDistance = 700;
+            this.splitContainerCalibDataDetail.TabIndex = 0;
             // 
             // chartICRF
             // 
@@ -435,11 +432,11 @@ namespace HighDynamicRange {
             this.groupBoxCalibLinear.ResumeLayout(false);
             this.groupBoxImages.ResumeLayout(false);
             this.groupBoxImages.PerformLayout();
-            this.splitContainerCalibDateDetail.Panel1.ResumeLayout(false);
-            this.splitContainerCalibDateDetail.Panel2.ResumeLayout(false);
-            this.splitContainerCalibDateDetail.Panel2.PerformLayout();
-            ((System.ComponentModel.ISupportInitialize)(this.splitContainerCalibDateDetail)).EndInit();
-            this.splitContainerCalibDateDetail.ResumeLayout(false);
+            this.splitContainerCalibDataDetail.Panel1.ResumeLayout(false);
+            this.splitContainerCalibDataDetail.Panel2.ResumeLayout(false);
+            this.splitContainerCalibDataDetail.Panel2.PerformLayout();
+            ((System.ComponentModel.ISupportInitialize)(this.splitContainerCalibDataDetail)).EndInit();
+            this.splitContainerCalibDataDetail.ResumeLayout(false);
             ((System.ComponentModel.ISupportInitialize)(this.chartICRF)).EndInit();
             this.ResumeLayout(false);
 
@@ -468,7 +465,7 @@ namespace HighDynamicRange {
         private System.Windows.Forms.Button buttonClose;
         private System.Windows.Forms.ColumnHeader columnHeaderExpRatio;
         private System.Windows.Forms.Label labelStatus;
-        private System.Windows.Forms.SplitContainer splitContainerCalibDateDetail;
+        private System.Windows.Forms.SplitContainer splitContainerCalibDataDetail;
         private System.Windows.Forms.DataVisualization.Charting.Chart chartICRF;
         private System.Windows.Forms.TextBox textBoxCalibDetail;
         private System.Windows.Forms.ComboBox comboBoxICRFCh;
