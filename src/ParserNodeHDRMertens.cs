@@ -119,7 +119,6 @@ namespace HighDynamicRange {
 		/// <param name="e">追加情報を持ったデータ</param>
 		public override void Execute(object sender, EventArgs e) {
 			int fie_ret = 0;
-			DOUBLE_PTR expRatioVal = DOUBLE_PTR.Zero;
 			try {
 				IEnumerable<CFviImage> imgPtr = this.DataIn[0].Data as IEnumerable<CFviImage>;
 				if (null == imgPtr) {
@@ -158,11 +157,11 @@ namespace HighDynamicRange {
 						// The output matches the first image's size, and is therefore also UC8
 						// with one channel.
 						CFviImage ldrImage = new CFviImage(picWidth, picHeight, imgType, imgCh, 1);
-						FHANDLE moderImagePtr = ldrImage.GetFIERoot();
+						FHANDLE ldrImagePtr = ldrImage.GetFIERoot();
 
 						// The pyramid limit is passed unchanged, including -1.
 						fie_ret = api.fnFIE_hdr_mertens(imgStackPtr,
-							moderImagePtr, this.PyramidLevelLimit);
+							ldrImagePtr, this.PyramidLevelLimit);
 						if (0 != fie_ret) {
 							throw new FvException((f_err)fie_ret);
 						}
@@ -179,9 +178,6 @@ namespace HighDynamicRange {
 			}
 			catch (Exception ex) {
 				throw ex;
-			}
-			finally {
-				expRatioVal.Dispose();
 			}
 		}
 
