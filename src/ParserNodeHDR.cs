@@ -112,7 +112,7 @@ namespace HighDynamicRange {
 		/// <summary>
 		/// ノード実行時の処理
 		/// </summary>
-		/// <param name="sender">実行のリクエストоを送ったオブジェクト</param>
+		/// <param name="sender">実行のリクエストを送ったオブジェクト</param>
 		/// <param name="e">追加情報を持ったデータ</param>
 		public override void Execute(object sender, EventArgs e) {
 
@@ -121,12 +121,12 @@ namespace HighDynamicRange {
 			// including early validation failures.
 			DOUBLE_PTR expRatioVal = DOUBLE_PTR.Zero;
 			try {
-				IEnumerable<CFviImage> imgPtr = this.DataIn[0].Data as IEnumerable<CFviImage>;
-				if (null == imgPtr) {
+				IEnumerable<CFviImage> imgList = this.DataIn[0].Data as IEnumerable<CFviImage>;
+				if (null == imgList) {
 					throw new Exception("入力画像がありません");
 				}
 
-				int imgListCount = imgPtr.Count();
+				int imgListCount = imgList.Count();
 				if (2 > imgListCount) {
 					throw new Exception("2枚以上の入力画像が必要です");
 				}
@@ -144,15 +144,15 @@ namespace HighDynamicRange {
 				}
 
 				// Output dimensions, pixel type and channel count come from the first image only.
-				int picWidth = imgPtr.First().HorzSize;
-				int picHeight = imgPtr.First().VertSize;
-				ImageType imgType = imgPtr.First().ImageType;
-				int imgCh = imgPtr.First().Channel;
+				int picWidth = imgList.First().HorzSize;
+				int picHeight = imgList.First().VertSize;
+				ImageType imgType = imgList.First().ImageType;
+				int imgCh = imgList.First().Channel;
 
 				// The stack is disposed when the using block ends, after both the merge and the
 				// tone mapping have finished.
 				using (FHANDLE imgStackPtr = api.fnFIE_imgstack_alloc(f_imgstack_add_img_mode.HANDLE, true)) {
-					foreach (var itr in imgPtr) {
+					foreach (var itr in imgList) {
 						fie_ret = api.fnFIE_imgstack_push_back(imgStackPtr, itr.GetFIERoot());
 						if (0 != fie_ret) {
 							throw new FvException((f_err)fie_ret);
@@ -468,11 +468,11 @@ namespace HighDynamicRange {
 					}
 					this.ImageType = imgType;
 
-					int crfNum = api.fnFIE_hdr_get_num_images(hdrObj);
-					if (-1 == crfNum) {
+					int imageNum = api.fnFIE_hdr_get_num_images(hdrObj);
+					if (-1 == imageNum) {
 						throw new Exception("画像枚数取得エラー");
 					}
-					this.ImageNum = crfNum;
+					this.ImageNum = imageNum;
 					int chNum = api.fnFIE_hdr_get_channels(hdrObj);
 					if (-1 == chNum) {
 						throw new Exception("チャネル数取得エラー");

@@ -115,26 +115,26 @@ namespace HighDynamicRange {
 		/// <summary>
 		/// ノード実行時の処理
 		/// </summary>
-		/// <param name="sender">実行のリクエストоを送ったオブジェクト</param>
+		/// <param name="sender">実行のリクエストを送ったオブジェクト</param>
 		/// <param name="e">追加情報を持ったデータ</param>
 		public override void Execute(object sender, EventArgs e) {
 			int fie_ret = 0;
 			try {
-				IEnumerable<CFviImage> imgPtr = this.DataIn[0].Data as IEnumerable<CFviImage>;
-				if (null == imgPtr) {
+				IEnumerable<CFviImage> imgList = this.DataIn[0].Data as IEnumerable<CFviImage>;
+				if (null == imgList) {
 					throw new Exception("入力画像がありません");
 				}
 
 				// Fusion needs at least two exposures; a list of one fails here.
-				int imgListCount = imgPtr.Count();
+				int imgListCount = imgList.Count();
 				if (2 > imgListCount) {
 					throw new Exception("複数枚の画像が必要です");
 				}
 
-				int picWidth = imgPtr.First().HorzSize;
-				int picHeight = imgPtr.First().VertSize;
-				ImageType imgType = imgPtr.First().ImageType;
-				int imgCh = imgPtr.First().Channel;
+				int picWidth = imgList.First().HorzSize;
+				int picHeight = imgList.First().VertSize;
+				ImageType imgType = imgList.First().ImageType;
+				int imgCh = imgList.First().Channel;
 				// The channel and type check looks only at the first image; the rest are pushed as
 				// they are.
 				if (1 == imgCh && ImageType.UC8 == imgType) {
@@ -144,7 +144,7 @@ namespace HighDynamicRange {
 					using (FHANDLE imgStackPtr =
 						api.fnFIE_imgstack_alloc(f_imgstack_add_img_mode.HANDLE, true)) {
 
-						foreach (var itr in imgPtr) {
+						foreach (var itr in imgList) {
 
 							fie_ret = api.fnFIE_imgstack_push_back(imgStackPtr,
 								itr.GetFIERoot());
