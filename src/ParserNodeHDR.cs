@@ -334,8 +334,7 @@ namespace HighDynamicRange {
 		/// <param name="options"></param>
 		public Form Create(CFviImageView view, params object[] options) {
 			// The dialog receives this node, so settings it changes act on this instance.
-			ParserNodeHDRSettingDialog dlg = new ParserNodeHDRSettingDialog(this);
-			return dlg;
+			return new ParserNodeHDRSettingDialog(this);
 		}
 
 		/// <summary>

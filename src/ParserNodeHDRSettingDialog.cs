@@ -71,7 +71,7 @@ namespace HighDynamicRange
             try {
                 // The connected lists and rows are rebuilt from scratch. If the inputs are
                 // invalid, or a count check throws, the lists stay empty and no row is added.
-                m_connectedImageList = new List<CFviImage>(); ;
+                m_connectedImageList = new List<CFviImage>();
                 m_connectedExpRatioList = new List<double>();
                 listViewExpRatios.Items.Clear();
 
